@@ -11,6 +11,11 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Rect = UnityEngine.Rect;
 
+public enum logTypes_t { LOG_NONE, LOG_NEWPAGE };
+
+//A board slot and its original position
+public struct drag { public Vector3 pos; public GameObject obj; }
+
 public class Director : MonoBehaviour {
 
 	
@@ -222,8 +227,8 @@ public class Director : MonoBehaviour {
 
 
 		//Load Records
-		filepath=Application.persistentDataPath + "records.xml";
-		IntPath=Application.persistentDataPath + "interaction_log.txt";
+		filepath=Application.persistentDataPath + "/records.xml";
+		IntPath=Application.persistentDataPath + "/interaction_log.txt";
 
 		//Menu
 		if (PlayerPrefs.GetInt("NewGame",1)==1) {

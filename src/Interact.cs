@@ -18,6 +18,11 @@ public enum CharacterStatus_t { none, any, Yadrel, Luis, Nobody, Unexplored };
 /// none in newContType leaves the target's ContainerType as it is.
 /// </summary>
 public enum ContainerStatus_t { none, Closed, Open, Broken };
+/// <summary>
+/// Director counts cards per type into an int[5]: Scene, Tool and Reference name the three filter tabs.
+/// </summary>
+public enum ObjTypes_t { Scene, none, Location, Tool, Reference };
+public enum Interaction_t { none, go };
 
 
 public class Interact : MonoBehaviour
