@@ -27,7 +27,7 @@ public static class Level
 
     static DiaryObj Card(string id, string name, string desc, ObjTypes_t type, CharacterStatus_t status)
     {
-        var card = Go(id, tag: "DiaryObj").AddComponent<DiaryObj>();
+        var card = Go(id, null, 960, 540, tag: "DiaryObj").AddComponent<DiaryObj>();
         card.Name = name;
         card.Desc = desc;
         card.ObjType = type;
@@ -66,7 +66,8 @@ public static class Level
         cards = new Dictionary<string, DiaryObj>();
         var luis = Card("CH_Luis", "Luis", "Me, Luis.", ObjTypes_t.none, CharacterStatus_t.Luis);
         var bedroom = Card("S_Bedroom", "Bedroom", "My old bedroom, quiet as ever. The drawer by the bed is shut.", Scene, CharacterStatus_t.Luis);
-        var hall = Card("S_Hall", "Hall", "A locked door. The hall lies behind it.", Scene, Unexplored);
+        var hall = Card("S_Hall", "Hall", "A long, dark hall.", Scene, CharacterStatus_t.none);
+        Card("T_Door", "Door", "A locked door.", Tool, Unexplored);
         Card("T_Drawer", "Drawer", "A shut drawer.", Tool, Unexplored).ContainerType = ContainerStatus_t.Closed;
         Card("T_Key", "Key", "A small brass key.", ObjTypes_t.none, CharacterStatus_t.none);
         Card("T_Bed", "Bed", "My unmade bed.", Tool, Unexplored);
@@ -76,7 +77,7 @@ public static class Level
         Card("T_Lamp", "Lamp", "An unlit lamp.", Tool, Unexplored);
         Card("T_Mirror", "Mirror", "A tall mirror.", Tool, Unexplored);
         foreach (var id in new[] { "S_Bedroom", "R_Photo", "R_Letter", "T_Pen" }) cards[id].ParentObj = luis;
-        foreach (var id in new[] { "S_Hall", "T_Drawer", "T_Key", "T_Bed" }) cards[id].ParentObj = bedroom;
+        foreach (var id in new[] { "S_Hall", "T_Door", "T_Drawer", "T_Key", "T_Bed" }) cards[id].ParentObj = bedroom;
         foreach (var id in new[] { "T_Lamp", "T_Mirror" }) cards[id].ParentObj = hall;
 
         var open = Act("I_OpenDrawer", "T_Drawer", Unexplored, "CH_Luis");
@@ -95,19 +96,21 @@ public static class Level
         takeKey.printText = "I take the key.";
         takeKey.newParent = luis;
         takeKey.newStatus = CharacterStatus_t.Luis;
-        var unlock = Act("I_UnlockDoor", "S_Hall", Unexplored, "T_Key", CharacterStatus_t.Luis);
+        var unlock = Act("I_UnlockDoor", "T_Door", Unexplored, "T_Key", CharacterStatus_t.Luis);
         unlock.printText = "The key turns and the door gives way.";
+        unlock.newName = "Open door";
         unlock.newStatus = CharacterStatus_t.Luis;
         var keyStays = Act("II_KeyStays", "T_Key", any);
         keyStays.printText = "I leave the key in the lock.";
-        keyStays.newParent = hall;
+        keyStays.newParent = cards["T_Door"];
         keyStays.newStatus = Nobody;
         unlock.TriggerObj = keyStays;
-        var goHall = Act("I_GoHall", "S_Hall", CharacterStatus_t.Luis, "CH_Luis");
+        keyStays.TriggerObj = Act("II_ShowHall", "S_Hall", any);
+        keyStays.TriggerObj.newStatus = Unexplored;
+        var goHall = Act("I_GoHall", "S_Hall", any, "CH_Luis");
         goHall.Interaction = Interaction_t.go;
         goHall.newParent = luis;
         goHall.newStatus = CharacterStatus_t.Luis;
-        goHall.newDesc = "A long, dark hall.";
         Act("I_GoBedroom", "S_Bedroom", any, "CH_Luis").Interaction = Interaction_t.go;
         Act("I_Remember", "R_Photo", any, "CH_Luis").printText = "lock_memories";
         Act("I_Letter", "R_Letter", any, "R_Photo").printText = "unlock_memories";
