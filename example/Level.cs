@@ -21,7 +21,7 @@ public static class Level
         "I write it down now so that I do not lose it again: the smell of bread, the radio, the blue cup with the " +
         "chipped handle that only she was allowed to use. Somewhere between that morning and this one the lamps " +
         "went out one by one, and I stopped noticing. The mirror does not care. It shows me the hall behind me, " +
-        "long and empty, and a man who has come back to find something he cannot name. I look until my eyes sting.";
+        "long and empty, and a man who has come back to find something he cannot name. I look until my eyes sting, and the glass gives nothing back but the cold.";
 
     static Dictionary<string, DiaryObj> cards;
 

@@ -151,7 +151,7 @@ public class Director : MonoBehaviour {
 		flLineSpacing = PlayerPrefs.GetFloat("Spacing",1.2f);
 
 		resolutions = Screen.resolutions;
-		fullScreen = !Screen.fullScreen;
+		fullScreen = Screen.fullScreen;
 		fullScreenToggle.isOn = fullScreen;
 		ResolutionSlider.maxValue = resolutions.Length-1;
 
