@@ -46,7 +46,11 @@ namespace UnityEngine.SceneManagement
         static AsyncOperation operation;
 
         public static void Register(string name, Action build) => scenes[name] = build;
-        public static void LoadScene(string name) => pending = name;
+        public static void LoadScene(string name)
+        {
+            pending = name;
+            operation = null;
+        }
 
         public static AsyncOperation LoadSceneAsync(string name)
         {
