@@ -46,6 +46,7 @@ public abstract class Play : IDisposable
     }
 
     protected static T Get<T>(string name) => GameObject.Find(name).GetComponent<T>();
+    protected static Button SlotButton(string name) => Engine.Active().Select(g => g.GetComponent<Button>()).First(b => b != null && b.name == name);
     protected static DiaryObj Card(string name) => Get<DiaryObj>(name);
 
     protected static void Prefs(params (string key, float value)[] prefs)
