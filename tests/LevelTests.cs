@@ -16,16 +16,16 @@ public class LevelTests : Play
         Host.Frames(5);
         var screen = Screen();
         Assert.Contains("[LoadTransition]", screen);
-        Assert.Matches("text area 0: My old bedroom, quiet(?! as ever)", screen);
+        Assert.Matches("text area 0: My old[^\n]{0,20}\n", screen);
         Do("wait 4");
         screen = Screen();
         Assert.DoesNotContain("LoadTransition", screen);
         foreach (var shown in new[] { "Title: Bedroom", "[SceneImage: bedroom]", "text area 0: My old bedroom, quiet as ever. The drawer by the bed is shut.",
             "T_Door: Door", "T_Drawer: Drawer", "T_Bed: Bed", "CH_Luis: Luis", "R_Photo: Photo", "R_Letter: Letter",
-            "Filter_Memories:  (2) Memories", "Filter_Inventary:  (1) Inventory", "Filter_Locations:  (1) Locations", "Volume = 7", "Resolution = 1" })
+            "Filter_Memories:  (2) Memories", "Filter_Inventary:  (1) Inventory", "Filter_Locations:  (1) Locations" })
             Assert.Contains(shown, screen);
         Assert.Equal("1920 x 1080", Get<Text>("ResolutionWindow").text);
-        Assert.Equal(2, Get<Slider>("Resolution").maxValue);
+        Assert.Equal((7f, 1f, 2f), (Get<Slider>("Volume").value, Get<Slider>("Resolution").value, Get<Slider>("Resolution").maxValue));
         Assert.Equal(0.7f, Get<AudioSource>("GameMusic").volume, 3);
         var text = Get<Text>("text area 0");
         Assert.Equal((13, 1.4f, "Mono"), (text.fontSize, text.lineSpacing, text.font.name));
@@ -216,7 +216,9 @@ public class LevelTests : Play
         Do("key Escape", "wait 1");
         Assert.Equal(explored, Get<Text>("Exploration").text);
         Do("key Escape", "key LeftArrow", "wait 1");
-        Assert.Contains("text area 0: I stand before the mirror", Screen());
+        Assert.Contains("text area 0: A long, dark hall.", Screen());
+        Do("key LeftArrow", "wait 1");
+        Assert.Contains("text area 1: The drawer slides open.", Screen());
     }
 
     [Fact]
