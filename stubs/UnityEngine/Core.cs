@@ -19,6 +19,7 @@ namespace UnityEngine
         internal bool destroyed;
         public virtual string name { get; set; }
         public HideFlags hideFlags;
+        public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
         public static bool operator ==(Object a, Object b) => !a || !b ? !a && !b : ReferenceEquals(a, b);

@@ -32,7 +32,6 @@ namespace UnityEngine
         public static bool operator ==(Vector3 a, Vector3 b) => a.x == b.x && a.y == b.y && a.z == b.z;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-        public override string ToString() => $"({x:0.0}, {y:0.0}, {z:0.0})";
 
         // Turns the direction and blends the length.
         public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
