@@ -233,11 +233,11 @@ namespace UnityEngine
         internal static List<Object> doomed = new List<Object>();
         static int frameCount;
 
-        // Every object of the loaded scene, parents before children; only the active ones, unless all.
-        public static IEnumerable<GameObject> Active(bool all = false)
+        // The active objects of the loaded scene, parents before children.
+        public static IEnumerable<GameObject> Active()
         {
             IEnumerable<GameObject> Walk(GameObject g) =>
-                all || g.activeSelf ? g.transform.children.ToList().SelectMany(t => Walk(t.gameObject)).Prepend(g) : Enumerable.Empty<GameObject>();
+                g.activeSelf ? g.transform.children.ToList().SelectMany(t => Walk(t.gameObject)).Prepend(g) : Enumerable.Empty<GameObject>();
             return roots.ToList().SelectMany(Walk);
         }
 
@@ -299,7 +299,6 @@ namespace UnityEngine
         {
             WaitForSeconds w => Time.time >= w.until,
             AsyncOperation op => op.isDone,
-            Coroutine other => other.done,
             _ => true,
         };
 
