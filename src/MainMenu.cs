@@ -41,7 +41,7 @@ public class MainMenu : MonoBehaviour
 		
 		// This is set before the listener is added, so restoring the saved language does not
 		// trigger the reload in languageSelectionCallBack.
-		languageSelector.value = PlayerPrefs.GetInt ("Language", 1);
+		languageSelector.value = PlayerPrefs.GetInt ("Language", 0);
 		languageSelector.onValueChanged.AddListener (delegate {
 			languageSelectionCallBack (languageSelector);
 		});

@@ -83,7 +83,7 @@ public class MenuTests : Play
     public void M5_language_reloads_the_menu_and_sliders_save_and_apply()
     {
         Host.Start();
-        Do("set Language 0", "set Language 1", "wait 0.1");
+        Do("set Language 1", "wait 0.1");
         Assert.Equal(1, PlayerPrefs.GetInt("Language"));
         Assert.Contains("play: Nueva partida", Screen());
         Do("set TextSize 15", "set Font 2", "set Spacing 1.6");
