@@ -45,7 +45,7 @@ public static class Host
         {
             case "press":
                 var button = Find<Button>(rest);
-                if (button is { enabled: true, interactable: true } && CanvasOf(button.gameObject) is { enabled: true })
+                if (button is { enabled: true, interactable: true } && button.gameObject.GetComponentInParent<Canvas>() is { enabled: true })
                     button.onClick.Invoke();
                 else
                     Console.WriteLine("no button to press: " + rest);
@@ -99,13 +99,6 @@ public static class Host
 
     static T Find<T>(string name) => Engine.Active().Where(g => g.name == name).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
 
-    static Canvas CanvasOf(GameObject g)
-    {
-        for (var t = g.transform; t != null; t = t.parent)
-            if (t.GetComponent<Canvas>() is Canvas c) return c;
-        return null;
-    }
-
     // What a player sees: each shown canvas with its texts, images and controls; music and particles.
     public static void Screen()
     {
@@ -113,7 +106,7 @@ public static class Host
         foreach (var canvas in active.Select(g => g.GetComponent<Canvas>()).Where(c => c is { enabled: true }))
         {
             Console.WriteLine("== " + canvas.name);
-            foreach (var g in active.Where(g => CanvasOf(g) == canvas))
+            foreach (var g in active.Where(g => g.GetComponentInParent<Canvas>() == canvas))
             {
                 if (g.GetComponent<Text>() is { enabled: true } text && !string.IsNullOrEmpty(text.text))
                     Console.WriteLine("  " + g.name + ": " + text.text.TrimEnd().Replace("\n", " | "));

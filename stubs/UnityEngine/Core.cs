@@ -86,6 +86,13 @@ namespace UnityEngine
             return transform.children.Select(t => t.gameObject.GetComponentInChildren<T>()).FirstOrDefault(c => c != null);
         }
 
+        // This object's own, else the nearest parent's.
+        public T GetComponentInParent<T>()
+        {
+            if (GetComponent<T>() is T own) return own;
+            return transform.parent == null ? default : transform.parent.gameObject.GetComponentInParent<T>();
+        }
+
         public static GameObject Find(string name) => string.IsNullOrEmpty(name) ? null : Engine.Active().FirstOrDefault(g => g.name == name);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Active().Where(g => g.tag == tag).ToArray();
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();

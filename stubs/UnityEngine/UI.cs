@@ -89,15 +89,7 @@ namespace UnityEngine.UI
         public RectTransform rectTransform => (RectTransform)transform;
         public void CrossFadeAlpha(float value, float duration, bool ignoreTimeScale) => alpha = value;
 
-        public Canvas canvas
-        {
-            get
-            {
-                for (var t = transform; t != null; t = t.parent)
-                    if (t.GetComponent<Canvas>() is Canvas c) return c;
-                return null;
-            }
-        }
+        public Canvas canvas => gameObject.GetComponentInParent<Canvas>();
     }
 
     public class Image : Graphic { }
