@@ -32,12 +32,7 @@ public abstract class Play : IDisposable
         foreach (var c in commands) Host.Command(c);
     }
 
-    protected string Screen()
-    {
-        int from = log.ToString().Length;
-        Host.Screen();
-        return log.ToString().Substring(from);
-    }
+    protected string Screen() => LogSince(Host.Screen);
 
     protected string LogSince(Action act)
     {
