@@ -2,7 +2,7 @@
  * Blurs the camera image in two shader passes while the component is enabled, and SetON and SetOff
  * ramp the _BlurSize value up or down by coroutine. SetON enables the component first so
  * OnRenderImage starts running, and the downward ramp disables it again when it finishes, which
- * stops the blur entirely.
+ * stops the blur entirely. Each of them first stops a ramp that is still running.
  */
 using System.Collections;
 using UnityEngine;
@@ -19,11 +19,13 @@ public class CameraBlur : MonoBehaviour
     public void SetON()
     {
         enabled = true;
+        StopAllCoroutines();
         StartCoroutine(Ramp(2f,true));
     }
 
     public void SetOff()
     {
+        StopAllCoroutines();
         StartCoroutine(Ramp(.5f,false));
     }
 

@@ -41,6 +41,16 @@ public class CameraTests : Play
         Assert.False(blur.enabled);
         Frames(1);
         Assert.Empty(Graphics.blits);
+
+        // A new ramp replaces one still running, so SetON during the downward ramp keeps the blur.
+        blur.SetON();
+        Frames(5);
+        blur.SetOff();
+        Frames(5);
+        blur.SetON();
+        Frames(60);
+        Assert.True(blur.enabled);
+        Assert.InRange(material.GetFloat("_BlurSize"), 0.059f, 0.061f);
     }
 
     [Fact]
