@@ -256,8 +256,8 @@ public class Director : MonoBehaviour {
 	//rather than in a new one
 	public void LoadScene(DiaryObj newScene, bool fullPage = false, string logText = null) {
 
-		//Reduce input speed:
-		if (flWaitLoadScene > Time.time) 
+		//Reduce input speed, but a scene page's own text that overflows still turns to a new page:
+		if (flWaitLoadScene > Time.time && !(fullPage && sceneImage.enabled && sFullLog.Count == 1)) 
 		{
 			return;
 		}

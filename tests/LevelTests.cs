@@ -166,6 +166,15 @@ public class LevelTests : Play
         Assert.Equal(TextAnchor.MiddleCenter, Get<Text>("text area 1").alignment);
         Assert.False(SlotButton("T_Lamp").interactable);
         Assert.DoesNotContain("Interaction", LogSince(() => Do("drag CH_Luis T_Lamp")));
+
+        // A scene description too long for its page goes on a new page, although the scene has just loaded.
+        Level();
+        Unlock();
+        Card("S_Hall").Desc = string.Concat(Enumerable.Repeat("A long, dark hall. ", 60));
+        Do("drag CH_Luis S_Hall", "wait 3");
+        screen = Screen();
+        Assert.DoesNotContain("[SceneImage", screen);
+        Assert.Contains("text area 0: A long, dark hall. A long", screen);
     }
 
     [Fact]
