@@ -90,6 +90,7 @@ public class Director : MonoBehaviour {
 	int nFontIndex;
 	string[] InteractionArray;
 	bool bLoadedgame;
+	bool bLoadingGame;
 	public Text BackPageTip;
 	public Text FrontPageTip;
 
@@ -268,7 +269,7 @@ public class Director : MonoBehaviour {
 		if (newScene != null) 
 		{
 			currentScene = newScene;
-			if (!fullPage && totalPages>1) {
+			if (!fullPage && totalPages>1 && !bLoadingGame) {
 				SaveGame ();
 			}
 		}
@@ -1697,7 +1698,9 @@ public class Director : MonoBehaviour {
 			//Load current scene we are traveling on
 			if (GameObject.Find (save.currentScene)) {
 				DiaryObj sceney = GameObject.Find (save.currentScene).GetComponent<DiaryObj> ();
+				bLoadingGame = true;
 				LoadScene(sceney);
+				bLoadingGame = false;
 			}
 
 			//Load top panel inventory config

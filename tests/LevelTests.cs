@@ -238,6 +238,13 @@ public class LevelTests : Play
         Assert.Contains("T_Drawer: Open drawer", Screen());
         Do("key F8", "wait 1");
         Assert.Contains("T_Drawer: Drawer", Screen());
+
+        // After travelling, F8 still reads back the saved pages and exploration, not the later ones.
+        Level();
+        Do("key F5");
+        ToHall();
+        Do("key F8", "wait 3", "key Escape", "wait 1");
+        Assert.Contains("Exploration: Explored |  0%", Screen());
     }
 
     [Fact]
