@@ -2055,7 +2055,7 @@ public class Director : MonoBehaviour {
 
 
 
-		if (Screen.fullScreen) 
+		if (fullScreen) 
 		{
 			fullScreenToggle.isOn = fullScreen = false;
 		} else {

@@ -283,6 +283,9 @@ public class LevelTests : Play
         Do("key Escape", "press Options", "press Close");
         Assert.True(UnityEngine.Screen.fullScreen);
         Assert.Equal(1, PlayerPrefs.GetInt("ScreenMode", -1));
+        // The switch pressed twice switches back.
+        Do("key Escape", "press Options", "press Windowed", "press Windowed", "press Close");
+        Assert.True(UnityEngine.Screen.fullScreen);
     }
 
     [Fact]
