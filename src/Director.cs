@@ -860,7 +860,7 @@ public class Director : MonoBehaviour {
 
 			foreach (GameObject obj in invSlots) 
 			{
-				obj.GetComponent<Button>().interactable = false;
+				obj.GetComponent<Button>().interactable = true;
 
 				MeshRenderer renderer = obj.GetComponentInChildren<MeshRenderer> ();
 				if (renderer) {
@@ -1875,7 +1875,8 @@ public class Director : MonoBehaviour {
 			XmlNodeList childNodeList = headNode.ChildNodes;    
 					
 			int pageTimes = 0;
-			for (int l = 0; l < childNodeList.Count; l++)  
+			//The pages follow the State element read above
+			for (int l = 1; l < childNodeList.Count; l++)  
 			{
 				XmlNode aPageNode = childNodeList.Item(l);
 				XmlNodeList crossTag = aPageNode.ChildNodes; 
