@@ -1656,7 +1656,7 @@ public class Director : MonoBehaviour {
 		if (File.Exists (Application.persistentDataPath + "/gamesave.save")) {
 
 			BinaryFormatter bf = new BinaryFormatter ();
-			FileStream file = File.Open (Application.persistentDataPath + "/gamesave.save", FileMode.Open);
+			using FileStream file = File.Open (Application.persistentDataPath + "/gamesave.save", FileMode.Open);
 			Save save = (Save)bf.Deserialize (file);
 			file.Close ();
 			
@@ -1858,7 +1858,7 @@ public class Director : MonoBehaviour {
 	private void LoadRecordData()
 	{
 		sFullLogNotTrans.Clear ();
-		XmlReader reader = XmlReader.Create (filepath);
+		using XmlReader reader = XmlReader.Create (filepath);
 		XmlDocument xmlDoc = new XmlDocument ();  
 		xmlDoc.Load(reader);
 		//First element is the main data node - This builds the entire scene
@@ -1908,7 +1908,7 @@ public class Director : MonoBehaviour {
 		//Loads interaction strings
 		if (File.Exists (IntPath)) 
 		{
-			StreamReader file = new StreamReader(IntPath);
+			using StreamReader file = new StreamReader(IntPath);
 			string text = file.ReadLine();
 			InteractionArray = text.Split(',');
 			file.Close();
