@@ -33,7 +33,7 @@ public class MainMenu : MonoBehaviour
 	public Canvas GameStart;
 	public GameObject PlayButton;
 
-	private const float V = 6f;
+	private const float MusicFadeTime = 6f;
 
 	// Use this for initialization
 	void Start ()
@@ -64,10 +64,10 @@ public class MainMenu : MonoBehaviour
 		// Setting slider values after the listeners are added can run their callbacks, which save
 		// the same values again. The font index must be within director.availableFonts, and text
 		// size 11 gives font size 16.
-		TextSizeSlider.value = (float)PlayerPrefs.GetInt ("TextSize", 11);
+		TextSizeSlider.value = PlayerPrefs.GetInt ("TextSize", 11);
 		QuotedText.fontSize = (int)TextSizeSlider.value + 5;
 		QuotedText.font = director.availableFonts [PlayerPrefs.GetInt ("Font", 0)];
-		FontSlider.value = (float)PlayerPrefs.GetInt ("Font", 0);
+		FontSlider.value = PlayerPrefs.GetInt ("Font", 0);
 		LineSpacingSlider.value = QuotedText.lineSpacing =  PlayerPrefs.GetFloat ("Spacing", 1.2f);
 		
 	}
@@ -95,7 +95,7 @@ public class MainMenu : MonoBehaviour
 		yield return null;
 		// Raises the volume by 0.1 per second of elapsed time, reaching about 0.6 after 6 s, and
 		// stops early once a game has started.
-		for (float i = 0; i < 6f; i += Time.deltaTime) {
+		for (float i = 0; i < MusicFadeTime; i += Time.deltaTime) {
 			if (bGameStarted)
 				break;
 			menuMusic.volume = i * 0.1f;
@@ -108,9 +108,9 @@ public class MainMenu : MonoBehaviour
 	{
 		// The per-frame decrement comes from the first frame's deltaTime: at 0.02 s, step is 300,
 		// so a volume of 0.6 drops 0.002 per frame over roughly 6 s.
-		float step = V / Time.deltaTime;
+		float step = MusicFadeTime / Time.deltaTime;
 		float musicstep = menuMusic.volume / step;
-		for (float i = V; i > 0.0f; i -= Time.deltaTime) {
+		for (float i = MusicFadeTime; i > 0.0f; i -= Time.deltaTime) {
 			menuMusic.volume -= musicstep;
 			yield return null;
 		}
