@@ -54,7 +54,7 @@ public class FadeOut : MonoBehaviour
 		}
 	}
 
-	public IEnumerator EndSceneRoutine (string SceneNumber)
+	public IEnumerator EndSceneRoutine (string sceneName)
 	{
 		FadeImg.enabled = true;
 
@@ -64,18 +64,18 @@ public class FadeOut : MonoBehaviour
 		while (true) {
 			FadeToBlack ();
 			if (FadeImg.color.a >= 0.99f) {
-				StartCoroutine (AsynchronousLoad (SceneNumber));
+				StartCoroutine (AsynchronousLoad (sceneName));
 				yield break;
 			}
 			yield return null;
 		}
 	}
 
-	public void EndScene (string SceneNumber, bool savegame = false)
+	public void EndScene (string sceneName, bool savegame = false)
 	{
 		sceneStarting = false;
 		IsSaveGame = savegame;
-		StartCoroutine ("EndSceneRoutine", SceneNumber);
+		StartCoroutine ("EndSceneRoutine", sceneName);
 	}
 
 	IEnumerator AsynchronousLoad (string scene)
@@ -86,7 +86,6 @@ public class FadeOut : MonoBehaviour
 		// 0.9375 s before the previous one expires, so starts fall at 0, 1.5625, 3.125 and 4.6875,
 		// and the minimum load time is 7.1875 s.
 		float stepTime = loadTime / LoadingBar.Length;
-		float sTime = Time.time;
 		for (int i = 0; i < LoadingBar.Length; i++) {
 			LoadingBar [i].CrossFadeAlpha (0.0f, 0.0f, true);
 			LoadingBar [i].enabled = false;
