@@ -511,7 +511,7 @@ public class Director : MonoBehaviour {
 
 		GameObject[] listado = GameObject.FindGameObjectsWithTag("DiaryObj");
 		foreach(GameObject obj in listado) {
-			DiaryObj item = obj.GetComponent<DiaryObj>() as DiaryObj;
+			DiaryObj item = obj.GetComponent<DiaryObj>();
 			
 
 			//Load Luis inventory according to Type
@@ -579,7 +579,7 @@ public class Director : MonoBehaviour {
 		//Load current scene objects
 		foreach (GameObject obj in listado) 
 		{
-			DiaryObj item = (obj.GetComponent(typeof(DiaryObj)) as DiaryObj);
+			DiaryObj item = obj.GetComponent<DiaryObj>();
 			if (item.ParentObj == currentScene && (int)item.Status != 0 ) {
 
 				luisSlot = GetFirstSceneEmptySlot ();
@@ -621,7 +621,7 @@ public class Director : MonoBehaviour {
 
 		//Update fonts
 		Text[] texts = GameObject.FindObjectsOfType<Text>();
-		foreach(Text t in texts as Text[] )
+		foreach(Text t in texts)
 		{
 			t.font=availableFonts[nFontIndex];
 		}
@@ -714,7 +714,7 @@ public class Director : MonoBehaviour {
 		
 		GameObject[] listado = GameObject.FindGameObjectsWithTag("DiaryObj");
 		foreach(GameObject obj in listado) {						
-			DiaryObj item = obj.GetComponent<DiaryObj>() as DiaryObj;
+			DiaryObj item = obj.GetComponent<DiaryObj>();
 			if (item.InventarySlot != null && IsTempSlot(item.InventarySlot.name) == position) {					
 				item.InventarySlot = null;
 				break;
@@ -1016,7 +1016,7 @@ public class Director : MonoBehaviour {
 				GameObject[] listado = GameObject.FindGameObjectsWithTag("DiaryObj");
 				foreach (GameObject obj in listado) {
 					if (sName == obj.name) {
-						DiaryObj source = (obj.GetComponent(typeof(DiaryObj)) as DiaryObj); 
+						DiaryObj source = obj.GetComponent<DiaryObj>(); 
 						LogText (source.Desc);
 						source.Highlight =false;
 						source.Highlight =false;
@@ -1765,7 +1765,7 @@ public class Director : MonoBehaviour {
 
 		GameObject[] listado = GameObject.FindGameObjectsWithTag("DiaryObj");
 		foreach(GameObject obj in listado) {						
-			DiaryObj item = obj.GetComponent<DiaryObj>() as DiaryObj;
+			DiaryObj item = obj.GetComponent<DiaryObj>();
 			save.GameObjName.Add(item.name);
 			save.Name.Add(item.Name);
 			save.Desc.Add(item.Desc);
@@ -1811,7 +1811,7 @@ public class Director : MonoBehaviour {
 		xmlDoc.AppendChild (data);
 			
 		XmlElement state = xmlDoc.CreateElement ("State");
-		state.InnerText =((object)gameState).ToString();
+		state.InnerText = gameState;
 		data.AppendChild (state);
 			
 		bool page = false;
@@ -1831,7 +1831,7 @@ public class Director : MonoBehaviour {
 			}
 			else {
 				XmlElement desc = xmlDoc.CreateElement("par");
-				desc.InnerText =((object)sFullLogNotTrans[i]).ToString();
+				desc.InnerText = sFullLogNotTrans[i];
 				pageNew.AppendChild(desc);
 				data.AppendChild (pageNew);
 			}
@@ -1986,7 +1986,7 @@ public class Director : MonoBehaviour {
 			Text percent = exp.GetComponent<Text> ();
 			if (bShowExploration) {
 
-				percent.text = Translate ("UI.Exploration") + " " + (int)((float)real / (float)totals * 100.0f) + "%"; 
+				percent.text = Translate ("UI.Exploration") + " " + (int)((float)real / totals * 100.0f) + "%"; 
 
 			} else {
 				percent.text = string.Empty;
