@@ -491,19 +491,19 @@ public class Director : MonoBehaviour {
 
 		//Busing aux layer... We reserve the layer for slots with actual object in
 		//And we only generate them when we are going to store the Luis inventory items
-		GameObject luisSlot = null;
+		GameObject slot = null;
 
 		//Iventory of Luis
-		luisSlot = CH_Luis.InventarySlot;
-		luisSlot.layer = takenMask;
-		GetTextButton(luisSlot).name = CH_Luis.name;
-		luisSlot.GetComponent<Image>().color = new Color(0, 0, 0,0);
-		Transform cardi = Instantiate (Tarjeta);	
-		cardi.Find("grid").GetComponent<MeshRenderer>().material.mainTexture = CH_Luis.m_Icon;
-		cardi.SetParent(luisSlot.transform);
-		cardi.position = luisSlot.transform.position + new Vector3 (0f, 0f, 2f);
-		GetTextButton(luisSlot).text = CH_Luis.Name;
-		GetTextButton(luisSlot).fontSize = textSize;
+		slot = CH_Luis.InventarySlot;
+		slot.layer = takenMask;
+		GetTextButton(slot).name = CH_Luis.name;
+		slot.GetComponent<Image>().color = new Color(0, 0, 0,0);
+		Transform card = Instantiate (Tarjeta);	
+		card.Find("grid").GetComponent<MeshRenderer>().material.mainTexture = CH_Luis.m_Icon;
+		card.SetParent(slot.transform);
+		card.position = slot.transform.position + new Vector3 (0f, 0f, 2f);
+		GetTextButton(slot).text = CH_Luis.Name;
+		GetTextButton(slot).fontSize = textSize;
 		
 		for (int i = 0; i < 5; i++) {
 			nInventoryTotal [i] = 0;
@@ -521,12 +521,12 @@ public class Director : MonoBehaviour {
 				//Select object inventory slot
 				if (item.InventarySlot != null)
 				{
-					luisSlot = item.InventarySlot;
+					slot = item.InventarySlot;
 				}
 				else{
-					luisSlot =  GetFirstInventoryEmptySlot();
+					slot =  GetFirstInventoryEmptySlot();
 				}
-				if (!luisSlot) {
+				if (!slot) {
 					Debug.Log ("no empty inventory slot found!");
 					return;
 				}
@@ -535,38 +535,38 @@ public class Director : MonoBehaviour {
 				//no se puede hacer comprobacion en el bucle
 				//If the inventory slot we are about to use belongs to a previous layer
 				UpdateFilterLabels((int)item.ObjType);
-				if (item.ObjType != nFilter && IsTempSlot(luisSlot.name)==-1) {					
+				if (item.ObjType != nFilter && IsTempSlot(slot.name)==-1) {					
 					continue;
 				}
 
-				item.InventarySlot = luisSlot;
+				item.InventarySlot = slot;
 	
-				GetTextButton(luisSlot).name = item.name ;
-				luisSlot.layer = takenMask;
-				luisSlot.GetComponent<Image>().color = new Color(0, 0, 0,0);
-				cardi = Instantiate (Tarjeta);
-				if (cardi) {
+				GetTextButton(slot).name = item.name ;
+				slot.layer = takenMask;
+				slot.GetComponent<Image>().color = new Color(0, 0, 0,0);
+				card = Instantiate (Tarjeta);
+				if (card) {
 					if (item.m_Icon != null) {
-						cardi.Find ("grid").GetComponent<MeshRenderer> ().material.SetTexture ("_MainTex", item.m_Icon);
+						card.Find ("grid").GetComponent<MeshRenderer> ().material.SetTexture ("_MainTex", item.m_Icon);
 					}
 
 
-					cardi.SetParent (luisSlot.transform);
-					cardi.position = luisSlot.transform.position + new Vector3 (0f, 0f, 2f);
+					card.SetParent (slot.transform);
+					card.position = slot.transform.position + new Vector3 (0f, 0f, 2f);
 				} 
 				
 				if (item.Highlight) {
-					StartCoroutine(ButtonHighlight(cardi.Find("grid"),item));
+					StartCoroutine(ButtonHighlight(card.Find("grid"),item));
 				}
 
-				GetTextButton(luisSlot).text = Translate(item.Name);
-				GetTextButton(luisSlot).fontSize = textSize;
+				GetTextButton(slot).text = Translate(item.Name);
+				GetTextButton(slot).fontSize = textSize;
 
 				//Animacion de ajuste al texto
 				if (item.IsTransition() != Vector3.zero) 
 				{
 					Debug.Log("Inventary transition "+item.name);
-					StartCoroutine (ButtonRestorePos(luisSlot,item.IsTransition(),GetDraggablePos(luisSlot),0.85f));
+					StartCoroutine (ButtonRestorePos(slot,item.IsTransition(),GetDraggablePos(slot),0.85f));
 				}
 			}
 		}
@@ -582,37 +582,37 @@ public class Director : MonoBehaviour {
 			DiaryObj item = obj.GetComponent<DiaryObj>();
 			if (item.ParentObj == currentScene && (int)item.Status != 0 ) {
 
-				luisSlot = GetFirstSceneEmptySlot ();
-				if (!luisSlot) {
+				slot = GetFirstSceneEmptySlot ();
+				if (!slot) {
 					Debug.Log ("no empty scene slot found!");
 					return;
 				}
 
-				luisSlot.SetActive(true);					
-				luisSlot.name = item.name;
-				GetTextButton(luisSlot).name = item.name ;
-				luisSlot.GetComponent<Image>().color = new Color(0, 0, 0,0);
-				cardi = Instantiate (Tarjeta);
-				if (cardi) {
+				slot.SetActive(true);					
+				slot.name = item.name;
+				GetTextButton(slot).name = item.name ;
+				slot.GetComponent<Image>().color = new Color(0, 0, 0,0);
+				card = Instantiate (Tarjeta);
+				if (card) {
 					if (item.m_Icon != null) {
-						cardi.Find ("grid").GetComponent<MeshRenderer> ().material.SetTexture ("_MainTex", item.m_Icon);
+						card.Find ("grid").GetComponent<MeshRenderer> ().material.SetTexture ("_MainTex", item.m_Icon);
 					} 
-					cardi.Find ("grid").GetComponent<MeshRenderer> ().material.SetColor ("_Color", new Color (1f, 0.85f, 0.99f, 1));
-					cardi.SetParent (luisSlot.transform);
-					cardi.position = luisSlot.transform.position + new Vector3 (0f, 0f, 2f);
+					card.Find ("grid").GetComponent<MeshRenderer> ().material.SetColor ("_Color", new Color (1f, 0.85f, 0.99f, 1));
+					card.SetParent (slot.transform);
+					card.position = slot.transform.position + new Vector3 (0f, 0f, 2f);
 				}
 				
 				//Check for animations
 				if (!newScene && !loadedScene.Contains(item.name)) {
-					StartCoroutine (ButtonRestorePos(luisSlot,GetDraggablePos(luisSlot) + new Vector3 (0, 150f, 0),GetDraggablePos(luisSlot),0.85f));
-					StartCoroutine (ButtonRotate(luisSlot));
+					StartCoroutine (ButtonRestorePos(slot,GetDraggablePos(slot) + new Vector3 (0, 150f, 0),GetDraggablePos(slot),0.85f));
+					StartCoroutine (ButtonRotate(slot));
 				}
 				else if (newScene) {					
-					StartCoroutine (ButtonRestorePos(luisSlot,GetDraggablePos(luisSlot) + new Vector3 (0, 150f, 0),GetDraggablePos(luisSlot),0.85f));
+					StartCoroutine (ButtonRestorePos(slot,GetDraggablePos(slot) + new Vector3 (0, 150f, 0),GetDraggablePos(slot),0.85f));
 				}
 
-				GetTextButton(luisSlot).text = Translate(item.Name);
-				GetTextButton(luisSlot).fontSize = textSize;
+				GetTextButton(slot).text = Translate(item.Name);
+				GetTextButton(slot).fontSize = textSize;
 
 
 			}
@@ -655,8 +655,8 @@ public class Director : MonoBehaviour {
 			GameObject[] listado = GameObject.FindGameObjectsWithTag("DiaryObj");
 			bool already = false;
 			foreach(GameObject item in listado) {
-				DiaryObj diaryy = item.GetComponent<DiaryObj>(); 
-				if (diaryy.InventarySlot == obj && diaryy.ObjType == nFilter) {
+				DiaryObj diaryObj = item.GetComponent<DiaryObj>(); 
+				if (diaryObj.InventarySlot == obj && diaryObj.ObjType == nFilter) {
 					already = true;
 				}
 			}
@@ -1160,13 +1160,13 @@ public class Director : MonoBehaviour {
 		
 	public void LogText(string text, logTypes_t type = logTypes_t.LOG_NONE, bool oldPage = false)
 	{
-		string travel = Translate (text);
+		string translated = Translate (text);
 		
-		if (travel == null) {
-			travel = text;
+		if (translated == null) {
+			translated = text;
 		}
 		
-		sFullLog.Add (travel);
+		sFullLog.Add (translated);
 		
 		bool tighter =false;
 		
@@ -1402,8 +1402,8 @@ public class Director : MonoBehaviour {
 			}
 				
 
-			int index = 0;
-			int index2 = 0;
+			int startIndex = 0;
+			int endIndex = 0;
 			int pages = 0;
 
 			goBackwardPage = false;
@@ -1414,20 +1414,20 @@ public class Director : MonoBehaviour {
 				if (sFullLogNotTrans[i] == "/") {
 					pages++;
 				}
-				if (index2 == 0 &&  pages ==  currentPage) {
-					index2 = i;
+				if (endIndex == 0 &&  pages ==  currentPage) {
+					endIndex = i;
 					if (pages == 0) {
-						index2++;
+						endIndex++;
 					}
 				}
-				if (index == 0 &&  pages ==  currentPage+1) {
-					index = i+1;
+				if (startIndex == 0 &&  pages ==  currentPage+1) {
+					startIndex = i+1;
 					break;
 				}
 			}
 			
 			//We couldn't find the any more pages
-			if (index2 == 0) {
+			if (endIndex == 0) {
 				if (goForward)
 				{
 					currentPage--;	
@@ -1435,7 +1435,7 @@ public class Director : MonoBehaviour {
 				return;
 			}
 			
-			Debug.Log("start index: "+index +" / end index "+index2);
+			Debug.Log("start index: "+startIndex +" / end index "+endIndex);
 
 			//We first clean the inventory lists
 			StopAllCoroutines();
@@ -1465,21 +1465,21 @@ public class Director : MonoBehaviour {
 				}
 			}
 
-			for (int index3 = index; index3 < index2; index3++) {
+			for (int i = startIndex; i < endIndex; i++) {
 				
-				if (index3 == index) {
-					if (sFullLogNotTrans [index3] == "*") {
+				if (i == startIndex) {
+					if (sFullLogNotTrans [i] == "*") {
 						sceneImage.enabled = false;	
 					} else {
 						sceneImage.enabled = true;
 
-						Texture sceneNo = Resources.Load<Texture> ("backgrounds/" + sFullLogNotTrans [index3]);
-						sceneImage.material.SetTexture ("_MainTex", sceneNo);
-						sceneImage.texture = sceneNo;
+						Texture sceneTexture = Resources.Load<Texture> ("backgrounds/" + sFullLogNotTrans [i]);
+						sceneImage.material.SetTexture ("_MainTex", sceneTexture);
+						sceneImage.texture = sceneTexture;
 						sceneImage.material.SetFloat ("_Blend", 0.0f);
 					}
 				} else {
-					LogText (sFullLogNotTrans [index3],logTypes_t.LOG_NONE,true);
+					LogText (sFullLogNotTrans [i],logTypes_t.LOG_NONE,true);
 				}
 					
 			}
@@ -1667,39 +1667,38 @@ public class Director : MonoBehaviour {
 				if (obj == null) {
 					continue;
 				}
-				DiaryObj diaryy = obj.GetComponent<DiaryObj> ();
-				diaryy.Name = save.Name [i];
-				diaryy.Desc = save.Desc [i];
+				DiaryObj diaryObj = obj.GetComponent<DiaryObj> ();
+				diaryObj.Name = save.Name [i];
+				diaryObj.Desc = save.Desc [i];
 				
 				if (save.m_Icon [i] != "null") {
-					diaryy.m_Icon = Resources.Load<Texture>("iconos/" + save.m_Icon [i]);
+					diaryObj.m_Icon = Resources.Load<Texture>("iconos/" + save.m_Icon [i]);
 				}
 				
 				if (save.m_IconLarge [i] != "null") {
-					diaryy.m_IconLarge = Resources.Load<Texture>("backgrounds/" + save.m_IconLarge [i]);
+					diaryObj.m_IconLarge = Resources.Load<Texture>("backgrounds/" + save.m_IconLarge [i]);
 				}
-				diaryy.ObjType = (ObjTypes_t)save.ObjType [i];
+				diaryObj.ObjType = (ObjTypes_t)save.ObjType [i];
 
-				diaryy.ContainerType = (ContainerStatus_t)save.ContainerType [i];
-				diaryy.Status = (CharacterStatus_t)save.Status [i];
+				diaryObj.ContainerType = (ContainerStatus_t)save.ContainerType [i];
+				diaryObj.Status = (CharacterStatus_t)save.Status [i];
 
 				if (GameObject.Find (save.ParentObj [i])) {
-					DiaryObj othey = GameObject.Find (save.ParentObj [i]).GetComponent<DiaryObj> ();
-					diaryy.ParentObj = othey;
+					diaryObj.ParentObj = GameObject.Find (save.ParentObj [i]).GetComponent<DiaryObj> ();
 				} 
 				
 				GameObject slot = GameObject.Find (save.InventarySlot [i]);
 				if (slot) {
-					diaryy.InventarySlot = slot;
+					diaryObj.InventarySlot = slot;
 				}
-				diaryy.Highlight = save.Highlight [i];
+				diaryObj.Highlight = save.Highlight [i];
 			}
 				
 			//Load current scene we are traveling on
 			if (GameObject.Find (save.currentScene)) {
-				DiaryObj sceney = GameObject.Find (save.currentScene).GetComponent<DiaryObj> ();
+				DiaryObj scene = GameObject.Find (save.currentScene).GetComponent<DiaryObj> ();
 				bLoadingGame = true;
-				LoadScene(sceney);
+				LoadScene(scene);
 				bLoadingGame = false;
 			}
 
