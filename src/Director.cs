@@ -106,7 +106,7 @@ public class Director : MonoBehaviour {
 		}
 
 		InteractionArray = new string[1000];
-		for (int i = 0; i < 1000; i++) {
+		for (int i = 0; i < InteractionArray.Length; i++) {
 			InteractionArray [i] = ".";
 		}
 
@@ -194,7 +194,7 @@ public class Director : MonoBehaviour {
 		textAreas = new GameObject[25];
 		nInventoryTotal = new int[5];
 		//Instanciamos los objetos que van a mostrar el contenido del diario
-		for (int i=0;i<25;i++) {
+		for (int i=0;i<textAreas.Length;i++) {
 			textAreas[i] = Instantiate(textArea);
 			textAreas[i].name = "text area "+i;
 			textAreas[i].transform.SetParent(myCanvas.transform, false);
@@ -438,13 +438,13 @@ public class Director : MonoBehaviour {
 		m = m.Replace (System.Environment.NewLine, string.Empty);
 
 		Transform temp = GameObject.Find ("Filter_Inventary").transform.GetChild (0);
-		temp.GetComponent<Text> ().text = " (" + nInventoryTotal [3].ToString () + ") " + s;
+		temp.GetComponent<Text> ().text = " (" + nInventoryTotal [(int)ObjTypes_t.Tool].ToString () + ") " + s;
 
 		temp = GameObject.Find ("Filter_Memories").transform.GetChild (0);
-		temp.GetComponent<Text> ().text = " (" + nInventoryTotal [4].ToString () + ") " + m;
+		temp.GetComponent<Text> ().text = " (" + nInventoryTotal [(int)ObjTypes_t.Reference].ToString () + ") " + m;
 
 		temp = GameObject.Find ("Filter_Locations").transform.GetChild (0);
-		temp.GetComponent<Text> ().text = " (" + nInventoryTotal [0].ToString () + ") " + l;
+		temp.GetComponent<Text> ().text = " (" + nInventoryTotal [(int)ObjTypes_t.Scene].ToString () + ") " + l;
 	}
 		
 	private Text GetTextButton(GameObject obj)
@@ -482,9 +482,8 @@ public class Director : MonoBehaviour {
 		{
 			obj.SetActive(true);
 			Text textButton =  GetTextButton(obj);
-			string st = string.Empty;
-			GetTextButton(obj).name = st ;
-			textButton.text =  st;
+			GetTextButton(obj).name = string.Empty;
+			textButton.text = string.Empty;
 			obj.layer = emptyMask;
 
 		}
@@ -505,7 +504,7 @@ public class Director : MonoBehaviour {
 		GetTextButton(slot).text = CH_Luis.Name;
 		GetTextButton(slot).fontSize = textSize;
 		
-		for (int i = 0; i < 5; i++) {
+		for (int i = 0; i < nInventoryTotal.Length; i++) {
 			nInventoryTotal [i] = 0;
 		}
 
@@ -515,7 +514,7 @@ public class Director : MonoBehaviour {
 			
 
 			//Load Luis inventory according to Type
-			if (item && item.ParentObj == CH_Luis &&  (int)item.Status != 0) {
+			if (item && item.ParentObj == CH_Luis &&  item.Status != CharacterStatus_t.none) {
 
 
 				//Select object inventory slot
@@ -580,7 +579,7 @@ public class Director : MonoBehaviour {
 		foreach (GameObject obj in listado) 
 		{
 			DiaryObj item = obj.GetComponent<DiaryObj>();
-			if (item.ParentObj == currentScene && (int)item.Status != 0 ) {
+			if (item.ParentObj == currentScene && item.Status != CharacterStatus_t.none ) {
 
 				slot = GetFirstSceneEmptySlot ();
 				if (!slot) {
@@ -1019,14 +1018,13 @@ public class Director : MonoBehaviour {
 						DiaryObj source = obj.GetComponent<DiaryObj>(); 
 						LogText (source.Desc);
 						source.Highlight =false;
-						source.Highlight =false;
 
 						int index = sFullLog.Count-1;
 						float fheight = textAreas[index].GetComponent<Text>().preferredHeight;
 						particleInteraction.Play ();
 						StartCoroutine (ButtonRestorePos(particleInteraction.gameObject,
 							GetDraggablePos(buttonPair2) - new Vector3(0f,0f,20f),
-							textAreas[sFullLog.Count-1].GetComponent<Text>().transform.position - new Vector3(0f,fheight,10f),1f));
+							textAreas[index].GetComponent<Text>().transform.position - new Vector3(0f,fheight,10f),1f));
 						break;
 					}
 				}
@@ -1221,8 +1219,7 @@ public class Director : MonoBehaviour {
 				yield break;
 			}
 
-			string crop = fullText;
-			crop = crop.Substring(0,cropped);
+			string crop = fullText.Substring(0,cropped);
 			//Don't eliminate non finished tags - It may break text processing
 
 			if (crop.Contains("<")) {
