@@ -41,11 +41,11 @@ public class CameraBlur : MonoBehaviour
             lerp += Time.deltaTime;
             if (up)
             {
-                postprocessMaterial.SetFloat("_BlurSize", amount * ((lerp) / (duration)));
+                postprocessMaterial.SetFloat("_BlurSize", amount * (lerp / duration));
             }
             else
             {
-                postprocessMaterial.SetFloat("_BlurSize", amount * (1 - ((lerp) / (duration))));
+                postprocessMaterial.SetFloat("_BlurSize", amount * (1 - lerp / duration));
             }
             yield return null;
         }
