@@ -55,9 +55,8 @@ public class CameraResolution : MonoBehaviour
 		if (Application.isEditor)
 			return;
 		Rect wp = Camera.main.rect;
-		Rect nr = new Rect (0, 0, 1, 1);
 
-		Camera.main.rect = nr;
+		Camera.main.rect = new Rect (0, 0, 1, 1);
 		GL.Clear (true, true, Color.black);
 
 		Camera.main.rect = wp;
